@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+
+namespace Updator
+{
+    public class Task55CopyVersionFile : IUpdateTask
+    {
+        #region IUpdateTask 成员
+
+        public string Name
+        {
+            get { return "Task55CopyVersionFile"; }
+        }
+
+        public string Description
+        {
+            get { return this.Name; }
+        }
+
+        public event EventHandler<UpateTaskArgs> StatusChanged;
+
+        public bool Run(object param)
+        {
+            try
+            {
+                TaskUpdateParam ps = param as TaskUpdateParam;
+                FileInfo fi = new FileInfo(ps.CfgFiles[ps.CurCfgFileIndex]);
+                File.Copy(ps.CfgFiles[ps.CurCfgFileIndex], Path.Combine(ps.LocalAppFilesDir, fi.Name),true);
+
+                return true;
+            }catch(Exception e)
+            {
+                if (this.StatusChanged != null)
+                    this.StatusChanged(this, new UpateTaskArgs
+                    {
+                        Msg = "同步版本  出错:\n" + e.ToString(),
+                        RunningRusult = EUpdateTaskRunningResult.eError
+                    });
+
+                return false;
+            }
+        }
+
+        #endregion
+    }
+}

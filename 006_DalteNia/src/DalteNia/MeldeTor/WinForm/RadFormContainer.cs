@@ -1,0 +1,19 @@
+using Telerik.WinControls.UI;
+using System.Windows.Forms;
+
+namespace DalteNia.MeldeTor.WinForm
+{
+    public  class RadFormContainer: RadForm
+    {
+        /// <summary>
+        /// The form takes the control's size before docking fills it, so the window opens at the
+        /// control's own size.
+        /// </summary>
+        public void SetControl(Control ctl)
+        {
+            ctl.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.ClientSize = ctl.Size;
+            this.Controls.Add(ctl);
+        }
+    }
+}
