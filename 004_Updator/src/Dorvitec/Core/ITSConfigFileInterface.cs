@@ -1,4 +1,3 @@
-using UpdateMaker;
 
 namespace Dorvitec.Core
 {

@@ -18,7 +18,7 @@ namespace Dorvitec.Core
         {
             // This is the running executable's path, so it stays put when the working directory
             // changes.
-            var dll = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+            var dll = System.Reflection.Assembly.GetEntryAssembly().Location;
             var dir = System.IO.Path.GetDirectoryName(dll);
             return dir;
         }

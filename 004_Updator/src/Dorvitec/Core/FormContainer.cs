@@ -1,9 +1,9 @@
 using Telerik.WinControls.UI;
 using System.Windows.Forms;
 
-namespace DalteNia.MeldeTor.WinForm
+namespace Dorvitec.Core
 {
-    public  class RadFormContainer: RadForm
+    public  class FormContainer: RadForm
     {
         /// <summary>
         /// The form takes the control's size before docking fills it, so the window opens at the
