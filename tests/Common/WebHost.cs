@@ -14,6 +14,7 @@ namespace Tests.Common
         readonly HttpListener _listener = new HttpListener();
         public string Root { get; }
         public string Url { get; }
+        public System.Collections.Concurrent.ConcurrentQueue<string> Requests { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         public WebHost(string root)
         {
@@ -34,6 +35,7 @@ namespace Tests.Common
             {
                 HttpListenerContext ctx;
                 try { ctx = _listener.GetContext(); } catch { return; }
+                Requests.Enqueue(ctx.Request.Url.AbsolutePath);
                 var file = Path.Combine(Root, Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath.TrimStart('/')));
                 if (File.Exists(file))
                 {

@@ -2,7 +2,6 @@ using System;
 using DalteNia.MeldeTor.Settings;
 using System.Threading;
 using Dorvitec.Core;
-using Dorvitec.Core.UIHelper;
 using Updator.Utils;
 
 namespace Updator
