@@ -15,6 +15,8 @@ namespace DalteNia.MeldeTor.Settings
     [TSettingAttribue]
     public class SettingApp : ITSetting, INotifyPropertyChanged
     {
+        public static SettingApp Instance => Singleton<SettingApp>.Instance;
+
         [Browsable(false)]
         public String ClientToken
         {

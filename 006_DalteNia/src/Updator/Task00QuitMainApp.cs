@@ -2,21 +2,6 @@ using System;
 using Dorvitec.Core;
 namespace Updator
 {
-    public enum EUpdateTaskProcessStatus 
-    {
-        eNone,
-        eStart,
-        eProcessing,
-        eEnd,
-    }
-
-    public enum EUpdateTaskRunningResult 
-    {
-        eNone,
-        eGood,
-        eError,
-    }
-
     public static class EUpdateTaskProcessStatusExt
     {
         public static string ToCHNStr(this EUpdateTaskProcessStatus status) 

@@ -62,7 +62,7 @@ namespace Updator
                     if(File.Exists(sto))
                         File.Delete(sto);
                 }
-                if (item.Ope == EUpdateFileOpe.eUpdateImmediately)
+                if (item.Ope == EUpdateFileOpe.eNone)
                 {
                     if (!File.Exists(sto))
                     {

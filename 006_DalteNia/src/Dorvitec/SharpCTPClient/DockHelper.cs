@@ -154,7 +154,7 @@ namespace Dorvitec.SharpCTPClient
         /// The title falls back from a Title property to Text and then to Name, skipping null or
         /// empty values, so the result is never null.
         /// </summary>
-        private static string GetCtrlTitle(Control ctl)
+        public static string GetCtrlTitle(this Control ctl)
         {
             if (ctl == null) return "";
             var str = Reflect.GetPropertyValue(ctl, "Title") as string;

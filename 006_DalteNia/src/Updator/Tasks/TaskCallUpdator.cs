@@ -38,7 +38,7 @@ namespace Updator.Tasks
                 ProcessStartInfo info = new ProcessStartInfo();
                 info.FileName = updator;
                 info.Arguments = "autostart";
-                Process.Start(updator);
+                Process.Start(info);
                 return true;
             }
             else

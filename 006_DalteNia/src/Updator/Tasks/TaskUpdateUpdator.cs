@@ -24,7 +24,7 @@ namespace Updator.Tasks
             }
         }
 
-       
+        public event EventHandler<UpateTaskArgs> StatusChanged;
         #endregion
         void _http_DownloadProgressed(object sender, HttpDownloaderArgs e)
         {
@@ -86,7 +86,7 @@ namespace Updator.Tasks
                     if (File.Exists(sto))
                         File.Delete(sto);
                 }
-                if (item.Ope == EUpdateFileOpe.eUpdateImmediately)
+                if (item.Ope == EUpdateFileOpe.eNone)
                 {
                     if (!File.Exists(sto))
                     {

@@ -40,7 +40,7 @@ namespace Dorvitec.Core.Reflects
         /// <summary>
         /// The assembly must not be null. Gives four dot-separated parts, for example 1.2.0.0.
         /// </summary>
-        public static string getProductVersion(Assembly assembly)
+        public static string getProductVersion(this Assembly assembly)
         {
             string ver = assembly.GetName().Version.ToString();
 

@@ -47,7 +47,7 @@ namespace DalteNia.MeldeTor.WinForm
                     {
                         splash.Title = Singleton<SettingSplashForm>.Instance.SplashTitle;
                     }
-                    if (Singleton<SettingApp>.Instance.RunUpdateCheckAtStart && Singleton<SettingApp>.Instance.UpdateNeed)
+                    if (Singleton<SettingApp>.Instance.RunUpdateCheckAtStart && Singleton<SettingApp>.Instance.UpdateNeed && Singleton<SettingApp>.Instance.IsTimeOutUpdateCheck())
                     {
 
                         // This runs as the splash background action; every touch of the splash

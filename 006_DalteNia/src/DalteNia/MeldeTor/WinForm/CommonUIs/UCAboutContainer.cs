@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Dorvitec.Core;
+using Dorvitec.SharpCTPClient;
 using DalteNia.MeldeTor.WinForm.Account;
 
 namespace DalteNia.MeldeTor.WinForm.CommonUIs

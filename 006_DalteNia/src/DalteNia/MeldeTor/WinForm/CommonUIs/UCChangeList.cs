@@ -24,6 +24,7 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
         }
         void LoadFile(string fname)
         {
+            _richbox.Text = System.IO.File.Exists(fname) ? System.IO.File.ReadAllText(fname) : "";
         }
         string _changelistfilepath;
         public string ChangeListFilePath

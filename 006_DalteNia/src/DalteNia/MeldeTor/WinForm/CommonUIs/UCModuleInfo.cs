@@ -48,7 +48,7 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
                     {
 
                     }
-                    var buildtime = AssembleHelper.GetPe32Time(f);
+                    var buildtime = DalteNia.MeldeTor.Service.VersionHelper.GetPe32Time(f);
                     _list.Add(new DllItemInfo() { Name = f.Substring(appdir.Length + 1), BuildTime = buildtime, Version = version});
                 }
                 catch { }
