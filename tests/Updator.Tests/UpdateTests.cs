@@ -156,7 +156,7 @@ namespace Updator.Tests
             ini.SetValue("SettingUpdateApp", "Title", "更新测试");
 
             string title = null;
-            int lines = 0;
+            UCUpdator seen = null;
             bool running = true;
             // Watches the open window from another thread while Main runs its message loop.
             var watcher = new System.Threading.Thread(() =>
@@ -168,18 +168,22 @@ namespace Updator.Tests
                     if (uc != null)
                     {
                         title = form.Text;
-                        lines = Math.Max(lines, uc.Lines.Count);
+                        seen = uc;
                     }
                     System.Threading.Thread.Sleep(5);
                 }
             });
             watcher.Start();
+            // Main gets a thread of its own: the quit that Task70 posted in the other tests stays
+            // in the test thread's message queue.
             var program = typeof(UCUpdator).Assembly.GetType("Updator.Program");
-            program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "autostart" } });
+            var main = new System.Threading.Thread(() => program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "autostart" } }));
+            main.Start();
+            main.Join();
             running = false;
             watcher.Join();
             Assert.Equal("更新测试", title);
-            Assert.True(lines > 0);
+            Assert.Contains(seen.Lines.Cast<string>(), l => l.Contains("退出本程序，启动App"));
             for (int i = 0; i < 100 && !File.Exists(marker); i++)
                 System.Threading.Thread.Sleep(100);
             Assert.True(File.Exists(marker));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Dorvitec.Core;
 using Dorvitec.Core.Reflects;
@@ -21,8 +22,9 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
             _view.Dock = DockStyle.Fill;
             Controls.Add(_view);
             gridviewhelper.SetDefaultStyle(_view,true);
+            _view.BindingContext = new BindingContext();
             _view.DataSource = _list;
-            _view.Columns["BuildTime"].DefaultCellStyle.Format = "yyyy-MM-dd HH:mm:ss";
+            _view.Columns.Cast<DataGridViewColumn>().First(c => c.DataPropertyName == "BuildTime").DefaultCellStyle.Format = "yyyy-MM-dd HH:mm:ss";
             GetItems();
         }
         public string Title
