@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using Microsoft.Win32.SafeHandles;
 
 namespace AldaTra
 {
@@ -14,17 +13,14 @@ namespace AldaTra
 		public const int DefaultReportLength = 65;
 
 		/// <summary>
-		/// Opens the device and starts reading; returns its handle, which CloseDevice closes.
+		/// Opens the device and starts reading; returns the device handle that CloseDevice closes.
 		/// </summary>
 		public IntPtr OpenDevice(string path, int reportLength = DefaultReportLength)
 		{
-			// The stream does not own the handle, so CloseDevice closes the stream and the handle
-			// apart, as with a handle from CreateFile.
-			var opener = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
-			IntPtr handle = opener.SafeFileHandle.DangerousGetHandle();
-			opener.SafeFileHandle.SetHandleAsInvalid();
-			GC.SuppressFinalize(opener);
-			hidDevice = new FileStream(new SafeFileHandle(handle, false), FileAccess.ReadWrite, 1);
+			hidDevice = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+			// The handle is a descriptor of its own on the device: Mono keeps track of the
+			// descriptors it opened, so the stream's own is closed by the stream alone.
+			IntPtr handle = (IntPtr)Posix.dup((int)hidDevice.SafeFileHandle.DangerousGetHandle());
 			inputReportLength = reportLength;
 			outputReportLength = reportLength;
 			deviceOpened = true;
@@ -72,6 +68,12 @@ namespace AldaTra
 			OnDataReceived(new ReportArgs(inputBuffer[0], report));
 			BeginAsyncRead();
 		}
+	}
+
+	internal static class Posix
+	{
+		[DllImport("libc")]
+		public static extern int dup(int fd);
 	}
 
 	/// <summary>

@@ -39,7 +39,10 @@ namespace SensorControl
             Controls.Add(_regPanel);
             RegMap.CreateRegMap(_regMap);
             _hid.DataReceived += Hid_DataReceived;
-            _hid.DeviceRemoved += (s, e) => BeginInvoke((MethodInvoker)ShowConnection);
+            _hid.DeviceRemoved += (s, e) =>
+            {
+                if (IsHandleCreated) BeginInvoke((MethodInvoker)ShowConnection);
+            };
             ShowConnection();
         }
 
