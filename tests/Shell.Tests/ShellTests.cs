@@ -54,9 +54,9 @@ namespace Shell.Tests
                         seen.Add("splash:" + splash.Title);
                     if (form is FormMain main)
                     {
-                        var windows = main.DockView.Controls.OfType<RadDock>().Single().DockWindows.OfType<HostWindow>().ToList();
+                        var windows = Shell.Find<RadDock>(main).DockWindows.OfType<HostWindow>().ToList();
                         seen.Add("main:" + main.Text);
-                        seen.Add("output:" + windows.Single(h => h.Content is UCOutput).DockState + ",bar:" + windows.Single(h => h.Content is PluginOutlookBar).Dock + ",toolbar:" + main.ToolStrip.Dock);
+                        seen.Add("output:" + windows.Single(h => h.Content is UCOutput).DockState + ",bar:" + windows.Single(h => h.Content is PluginOutlookBar).Dock + ",toolbar:" + Shell.Find<DynamicToolStrip>(main).Dock);
                         main.Close();
                     }
                 }))
@@ -217,10 +217,10 @@ namespace Shell.Tests
                 Assert.NotNull(Icon(main, "First").Image);
 
                 Icon(main, "First").PerformClick();
-                Shell.Pump(() => main.ToolStrip.Items.Count > 0);
+                Shell.Pump(() => Shell.Find<DynamicToolStrip>(main).Items.Count > 0);
                 var tabs = Documents(main);
                 Assert.Equal("First", tabs.SelectedTab.Text);
-                var run = main.ToolStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Run");
+                var run = Shell.Find<DynamicToolStrip>(main).Items.Cast<ToolStripItem>().Single(i => i.Text == "Run");
                 run.PerformClick();
                 var first = tabs.SelectedTab.Controls.OfType<HostWindow>().Single().Content;
                 Assert.Equal(1, (int)first.GetType().GetField("Runs").GetValue(first));

@@ -87,7 +87,7 @@ namespace Updator.Tests
                 Assert.False(inst.Has("old.txt"));
                 Assert.Equal("local updator", inst.Read("updator.exe"));
                 Assert.False(Directory.Exists(Path.Combine(UpdateFileConsts.DownloadTmp, "Demo")));
-                Assert.Contains(uc.Lines.Cast<string>(), l => l.Contains("同步文件new.txt"));
+                Assert.Contains(uc.Controls.OfType<ListBox>().Single().Items.Cast<string>(), l => l.Contains("同步文件new.txt"));
             }
         }
 
@@ -156,7 +156,7 @@ namespace Updator.Tests
             ini.SetValue("SettingUpdateApp", "Title", "更新测试");
 
             string title = null;
-            UCUpdator seen = null;
+            ListBox seen = null;
             bool running = true;
             // Watches the open window from another thread while Main runs its message loop.
             var watcher = new System.Threading.Thread(() =>
@@ -168,7 +168,7 @@ namespace Updator.Tests
                     if (uc != null)
                     {
                         title = form.Text;
-                        seen = uc;
+                        seen = seen ?? uc.Controls.OfType<ListBox>().FirstOrDefault();
                     }
                     System.Threading.Thread.Sleep(5);
                 }
@@ -183,7 +183,7 @@ namespace Updator.Tests
             running = false;
             watcher.Join();
             Assert.Equal("更新测试", title);
-            Assert.Contains(seen.Lines.Cast<string>(), l => l.Contains("退出本程序，启动App"));
+            Assert.Contains(seen.Items.Cast<string>(), l => l.Contains("退出本程序，启动App"));
             for (int i = 0; i < 100 && !File.Exists(marker); i++)
                 System.Threading.Thread.Sleep(100);
             Assert.True(File.Exists(marker));

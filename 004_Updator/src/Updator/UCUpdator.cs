@@ -21,8 +21,6 @@ namespace Updator
             _start.Click += (s, e) => Start();
         }
 
-        public ListBox.ObjectCollection Lines => _lines.Items;
-
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);

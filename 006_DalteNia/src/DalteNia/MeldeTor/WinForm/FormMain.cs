@@ -33,10 +33,6 @@ namespace DalteNia.MeldeTor.WinForm
             };
         }
 
-        public DynamicToolStrip ToolStrip => _toolStrip;
-
-        public UCDockHostView DockView => _dockView;
-
         /// <summary>
         /// The updater posts WM_MyMsgQuitApp to ask the shell to quit.
         /// </summary>
