@@ -14,6 +14,7 @@ using SensorControl;
 using SensorControl.Common;
 using SensorControl.Communication;
 using Sunny.UI;
+using Tests.Common;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -52,16 +53,6 @@ namespace Sensor.Tests
 
     static class Ui
     {
-        public static void Pump(Func<bool> until, int ms = 10000)
-        {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!until() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         /// <summary>
         /// Shows the program's window on the device; disposing it closes the window as a user would.
         /// </summary>
@@ -70,8 +61,8 @@ namespace Sensor.Tests
             var form = FormMain.GetInstance();
             form.DevicePath = device;
             form.Show();
-            Pump(() => form.IsHandleCreated);
-            if (device != null) Pump(() => !form.IsReadingReg);
+            TestUi.Pump(() => form.IsHandleCreated);
+            if (device != null) TestUi.Pump(() => !form.IsReadingReg);
             return new Window(form);
         }
 
@@ -101,22 +92,13 @@ namespace Sensor.Tests
             using (var form = Ui.Open(null))
             {
                 var map = form.RegMap;
-                var boxes = Ui_All(form.Form).OfType<UITextBox>().ToList();
+                var boxes = TestUi.All(form.Form).OfType<UITextBox>().ToList();
                 Assert.Equal(7, boxes.Count(b => b.Font.Bold));
                 Assert.Equal(14, map.tbRegValueDic.Count);
                 Assert.Equal(new[] { 2, 3, 11 }, map.ckbRegValueDic.Keys.OrderBy(k => k));
                 Assert.Equal(new[] { "0", "0", "", "", "0", "0", "1023", "0", "0", "7", "0", "", "24", "136" }, map.tbRegValueDic.OrderBy(p => p.Key).Select(p => p.Value.Text));
                 Assert.Contains("未连接", form.Text);
                 form.SendCommand(Board.GetReadSpecificRegCommand(Board.KTH78_RegIdEnum.Z));
-            }
-        }
-
-        static IEnumerable<Control> Ui_All(Control root)
-        {
-            foreach (Control c in root.Controls)
-            {
-                yield return c;
-                foreach (var d in Ui_All(c)) yield return d;
             }
         }
 

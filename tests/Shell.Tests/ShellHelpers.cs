@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Dorvitec.Core;
+using Tests.Common;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -31,7 +31,7 @@ namespace Shell.Tests
             var dir = Path.Combine(AppDir, "plugins", "TestPlugins");
             Directory.CreateDirectory(Path.Combine(dir, "Resources"));
             new System.Drawing.Bitmap(8, 8).Save(Path.Combine(dir, "Resources", "icon.png"));
-            Compile(Path.Combine(dir, "TestPlugins.plugin.dll"), false, @"
+            TestUi.Compile(Path.Combine(dir, "TestPlugins.plugin.dll"), false, @"
 using System.Windows.Forms; using DalteNia.MeldeTor.Service;
 namespace TestPlugins {
   [PluginControl(DisplayName = ""Second"", Cat = ""Tools"", Index = 2, IconPath = ""icon.png"")]
@@ -51,23 +51,6 @@ namespace TestPlugins {
             _prepared = true;
         }
 
-        public static void Compile(string output, bool exe, string source, params string[] references)
-        {
-            var options = new CompilerParameters(references) { GenerateExecutable = exe, OutputAssembly = output };
-            var result = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromSource(options, source);
-            Assert.Empty(result.Errors);
-        }
-
-        public static void Pump(Func<bool> until, int ms = 5000)
-        {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!until() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         public static void RunShellMain()
         {
             typeof(DalteNia.MeldeTor.WinForm.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
@@ -76,20 +59,6 @@ namespace TestPlugins {
         public static object CallPrivate(Type type, string name, params object[] args)
         {
             return type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-        }
-
-        public static T Find<T>(Control root) where T : Control
-        {
-            return All(root).OfType<T>().FirstOrDefault();
-        }
-
-        public static IEnumerable<Control> All(Control root)
-        {
-            foreach (Control c in root.Controls)
-            {
-                yield return c;
-                foreach (var d in All(c)) yield return d;
-            }
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 using DalteNia.MeldeTor.Service;
 using DalteNia.MeldeTor.Settings;
@@ -54,9 +53,9 @@ namespace Shell.Tests
                         seen.Add("splash:" + splash.Title);
                     if (form is FormMain main)
                     {
-                        var windows = Shell.Find<RadDock>(main).DockWindows.OfType<HostWindow>().ToList();
+                        var windows = TestUi.Find<RadDock>(main).DockWindows.OfType<HostWindow>().ToList();
                         seen.Add("main:" + main.Text);
-                        seen.Add("output:" + windows.Single(h => h.Content is UCOutput).DockState + ",bar:" + windows.Single(h => h.Content is PluginOutlookBar).Dock + ",toolbar:" + Shell.Find<DynamicToolStrip>(main).Dock);
+                        seen.Add("output:" + windows.Single(h => h.Content is UCOutput).DockState + ",bar:" + windows.Single(h => h.Content is PluginOutlookBar).Dock + ",toolbar:" + TestUi.Find<DynamicToolStrip>(main).Dock);
                         main.Close();
                     }
                 }))
@@ -91,12 +90,6 @@ namespace Shell.Tests
 
     public class UpdateCheckTests
     {
-        static string Md5(string file)
-        {
-            using (var md5 = MD5.Create())
-                return string.Concat(md5.ComputeHash(File.ReadAllBytes(file)).Select(b => b.ToString("x2")));
-        }
-
         /// <summary>
         /// A web host with a Demo package listing one file, and an installation folder with an
         /// older Demo.verinfo.cfg.
@@ -108,7 +101,7 @@ namespace Shell.Tests
             Directory.CreateDirectory(pkg);
             File.WriteAllText(Path.Combine(pkg, rel), serverText);
             var server = new UpdatePackageCfg { Product = "Demo", ShortCompany = "kt", URLBase = host.Url + "/software/download" };
-            server.Items.Add(new UpdateFileItem { FileRelPath = rel, Ope = EUpdateFileOpe.eForceUpdate, FileMD5 = Md5(Path.Combine(pkg, rel)) });
+            server.Items.Add(new UpdateFileItem { FileRelPath = rel, Ope = EUpdateFileOpe.eForceUpdate, FileMD5 = TestUi.Md5(Path.Combine(pkg, rel)) });
             USerialize.ToXML(server, Path.Combine(pkg, "Demo.verinfo.cfg"));
             USerialize.ToXML(new UpdatePackageCfg { Product = "Demo", ShortCompany = "kt", URLBase = server.URLBase }, Path.Combine(inst, "Demo.verinfo.cfg"));
             return inst;
@@ -124,7 +117,7 @@ namespace Shell.Tests
                 File.Copy(f, Path.Combine(inst, Path.GetFileName(f)));
             Directory.CreateDirectory(Path.Combine(inst, "plugins"));
             Directory.CreateDirectory(Path.Combine(inst, "Resources"));
-            Shell.Compile(Path.Combine(inst, "updator.exe"), true,
+            TestUi.Compile(Path.Combine(inst, "updator.exe"), true,
                 "class P { static void Main(string[] a) { System.IO.File.WriteAllText(\"updator-args.txt\", string.Join(\" \", a)); } }");
             var ini = new UIniCfg(Path.Combine(inst, "DALLAVEX.ini"));
             ini.SetValue("SettingApp", "WebHost", webHost);
@@ -156,7 +149,7 @@ namespace Shell.Tests
                 var shell = StartShell(inst, host.Url);
                 if (!shell.WaitForExit(60000)) shell.Kill();
                 var args = Path.Combine(inst, "updator-args.txt");
-                Shell.Pump(() => File.Exists(args), 10000);
+                TestUi.Pump(() => File.Exists(args), 10000);
                 Assert.Equal("autostart", File.ReadAllText(args));
             }
         }
@@ -170,7 +163,7 @@ namespace Shell.Tests
             var shell = StartShell(inst, "http://127.0.0.1:1");
             var ini = new UIniCfg(Path.Combine(inst, "DALLAVEX.ini"));
             // LastUsed is written when the splash has closed, just before the main window runs.
-            Shell.Pump(() => ini.GetValue("SettingApp", "LastUsed") != "", 30000);
+            TestUi.Pump(() => ini.GetValue("SettingApp", "LastUsed") != "", 30000);
             System.Threading.Thread.Sleep(1000);
             Assert.False(shell.HasExited);
             shell.Kill();
@@ -185,23 +178,23 @@ namespace Shell.Tests
         {
             var main = new FormMain();
             main.Show();
-            Shell.Pump(() => Shell.Find<PluginOutlookBar>(main) != null);
+            TestUi.Pump(() => TestUi.Find<PluginOutlookBar>(main) != null);
             return main;
         }
 
         static Button Icon(FormMain main, string text)
         {
-            return Shell.All(main).OfType<IconPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == text);
+            return TestUi.All(main).OfType<IconPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == text);
         }
 
         static void Band(FormMain main, string caption)
         {
-            Shell.Find<OutlookBar>(main).Controls.OfType<Button>().Single(b => b.Text == caption).PerformClick();
+            TestUi.Find<OutlookBar>(main).Controls.OfType<Button>().Single(b => b.Text == caption).PerformClick();
         }
 
         static TabControl Documents(FormMain main)
         {
-            return Shell.Find<DocumentContainer>(main).Controls.OfType<TabControl>().Single();
+            return TestUi.Find<DocumentContainer>(main).Controls.OfType<TabControl>().Single();
         }
 
         [Fact]
@@ -210,17 +203,17 @@ namespace Shell.Tests
             Shell.Prepare();
             using (var main = ShowMain())
             {
-                var bar = Shell.Find<OutlookBar>(main);
+                var bar = TestUi.Find<OutlookBar>(main);
                 var bands = bar.Controls.OfType<IconPanel>().ToList();
                 Assert.Equal(new[] { "Tools", "Misc" }, bar.Controls.OfType<Button>().Select(b => b.Text));
                 Assert.Equal(new[] { "First", "Second" }, bands[0].Controls.OfType<Button>().Select(b => b.Text));
                 Assert.NotNull(Icon(main, "First").Image);
 
                 Icon(main, "First").PerformClick();
-                Shell.Pump(() => Shell.Find<DynamicToolStrip>(main).Items.Count > 0);
+                TestUi.Pump(() => TestUi.Find<DynamicToolStrip>(main).Items.Count > 0);
                 var tabs = Documents(main);
                 Assert.Equal("First", tabs.SelectedTab.Text);
-                var run = Shell.Find<DynamicToolStrip>(main).Items.Cast<ToolStripItem>().Single(i => i.Text == "Run");
+                var run = TestUi.Find<DynamicToolStrip>(main).Items.Cast<ToolStripItem>().Single(i => i.Text == "Run");
                 run.PerformClick();
                 var first = tabs.SelectedTab.Controls.OfType<HostWindow>().Single().Content;
                 Assert.Equal(1, (int)first.GetType().GetField("Runs").GetValue(first));
@@ -250,11 +243,11 @@ namespace Shell.Tests
                 {
                     var text = form.Controls.Find("text", true).FirstOrDefault();
                     if (text != null) { seen.Add(text.Text); form.DialogResult = DialogResult.OK; }
-                    else if (Shell.Find<UCAccountRegister>(form) != null) { seen.Add("register"); form.Close(); }
+                    else if (TestUi.Find<UCAccountRegister>(form) != null) { seen.Add("register"); form.Close(); }
                 }))
                 {
                     Icon(main, "Licensed").PerformClick();
-                    Shell.Pump(() => seen.Count == 2);
+                    TestUi.Pump(() => seen.Count == 2);
                 }
                 Assert.Equal(new[] { "非注册用户，请先注册", "register" }, seen);
 
@@ -264,7 +257,7 @@ namespace Shell.Tests
                 using (new DialogDriver(form =>
                 {
                     var text = form.Controls.Find("text", true).FirstOrDefault();
-                    var input = Shell.Find<UCAuthorizeKeyInput>(form);
+                    var input = TestUi.Find<UCAuthorizeKeyInput>(form);
                     if (text != null) { seen.Add(text.Text); form.DialogResult = DialogResult.OK; return; }
                     if (input == null) return;
                     if (++asked == 1)
@@ -304,7 +297,7 @@ namespace Shell.Tests
             Shell.Prepare();
             Singleton<SettingException>.Instance.ReportWeb = true;
             var output = new UCOutput();
-            var grid = Shell.Find<DataGridView>(output);
+            var grid = TestUi.Find<DataGridView>(output);
             Shell.CallPrivate(typeof(Program), "LogException", "boom");
             var row = grid.Rows.Cast<DataGridViewRow>().Last();
             Assert.Equal("boom", row.Cells["Message"].Value);
@@ -333,12 +326,12 @@ namespace Shell.Tests
         {
             Shell.Prepare();
             var about = new UCAboutContainer();
-            var tabs = Shell.Find<TabControl>(about);
+            var tabs = TestUi.Find<TabControl>(about);
             Assert.Equal(new[] { "关于", "用户协议", "模块信息" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
             Assert.Equal(Singleton<SettingAbout>.Instance.CompanyPhone, about.Controls.Find("labelPhone", true).Single().Text);
             Assert.NotNull(((PictureBox)about.Controls.Find("pictureBoxQR", true).Single()).Image);
-            Assert.Contains("用户协议", Shell.Find<TextBox>(Shell.Find<UCAgreement>(about)).Text);
-            var modules = Shell.Find<DataGridView>(Shell.Find<UCModuleInfo>(about));
+            Assert.Contains("用户协议", TestUi.Find<TextBox>(TestUi.Find<UCAgreement>(about)).Text);
+            var modules = TestUi.Find<DataGridView>(TestUi.Find<UCModuleInfo>(about));
             var shell = ((System.ComponentModel.BindingList<DllItemInfo>)modules.DataSource).Single(r => r.Name == "DalteNia.MeldeTor.WinForm.exe");
             Assert.Equal("0.0.0.0", shell.Version);
             Assert.True(shell.BuildTime > new DateTime(2000, 1, 1));
@@ -362,10 +355,8 @@ namespace Shell.Tests
                 var pkg = Path.Combine(host.Root, "software", "download", "kt", "Extra", "windows", "latest");
                 Directory.CreateDirectory(pkg);
                 File.WriteAllText(Path.Combine(pkg, "Extra.plugin.dll"), "plugin bytes");
-                string md5;
-                using (var m = MD5.Create()) md5 = string.Concat(m.ComputeHash(File.ReadAllBytes(Path.Combine(pkg, "Extra.plugin.dll"))).Select(b => b.ToString("x2")));
                 var cfg = new UpdatePackageCfg { Product = "Extra", ShortCompany = "kt", URLBase = host.Url + "/software/download", Description = "额外插件" };
-                cfg.Items.Add(new UpdateFileItem { FileRelPath = "Extra.plugin.dll", Ope = EUpdateFileOpe.eNone, FileMD5 = md5 });
+                cfg.Items.Add(new UpdateFileItem { FileRelPath = "Extra.plugin.dll", Ope = EUpdateFileOpe.eNone, FileMD5 = TestUi.Md5(Path.Combine(pkg, "Extra.plugin.dll")) });
                 USerialize.ToXML(cfg, Path.Combine(pkg, "Extra.verinfo.cfg"));
                 File.WriteAllText(Path.Combine(host.Root, "plugins.json"), "{\"code\":0,\"data\":[\"" + cfg.URLPackage + "/Extra.verinfo.cfg\"]}");
                 var ini = Singleton<UIniCfg>.Instance;
@@ -380,14 +371,14 @@ namespace Shell.Tests
                     var list = new UCPluginAvailable { Dock = DockStyle.Fill };
                     form.Controls.Add(list);
                     form.Show();
-                    var grid = Shell.Find<DataGridView>(list);
-                    Shell.Pump(() => grid.Rows.Count == 1);
+                    var grid = TestUi.Find<DataGridView>(list);
+                    TestUi.Pump(() => grid.Rows.Count == 1);
                     Assert.Contains("额外插件", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
                     grid.Rows[0].Selected = true;
                     var install = (Button)list.Controls.Find("btnInstall", true).Single();
                     install.PerformClick();
-                    Shell.Pump(() => !install.Enabled);
-                    Shell.Pump(() => install.Enabled, 20000);
+                    TestUi.Pump(() => !install.Enabled);
+                    TestUi.Pump(() => install.Enabled, 20000);
                     Assert.Equal("plugin bytes", File.ReadAllText(Path.Combine(target, "Extra.plugin.dll")));
                 }
                 Directory.Delete(target, true);

@@ -1,9 +1,7 @@
 using System;
-using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 using Dorvitec.Core;
 using Tests.Common;
@@ -44,8 +42,7 @@ namespace Updator.Tests
             var file = Path.Combine(PackageDir, rel);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, text);
-            using (var md = MD5.Create())
-                md5 = md5 ?? string.Concat(md.ComputeHash(File.ReadAllBytes(file)).Select(b => b.ToString("x2")));
+            md5 = md5 ?? TestUi.Md5(file);
             _server.Items.Add(new UpdateFileItem { FileRelPath = rel, Ope = ope, FileMD5 = md5 });
             USerialize.ToXML(_server, Path.Combine(PackageDir, "Demo.verinfo.cfg"));
         }
@@ -147,10 +144,7 @@ namespace Updator.Tests
             var shell = Path.Combine(appDir, "FakeShell.exe");
             var marker = Path.Combine(appDir, "shell-started.txt");
             File.Delete(marker);
-            var compiled = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromSource(
-                new CompilerParameters { GenerateExecutable = true, OutputAssembly = shell },
-                "class P { static void Main() { System.IO.File.WriteAllText(\"shell-started.txt\", \"\"); } }");
-            Assert.Empty(compiled.Errors);
+            TestUi.Compile(shell, true, "class P { static void Main() { System.IO.File.WriteAllText(\"shell-started.txt\", \"\"); } }");
             var ini = new UIniCfg(Path.Combine(appDir, "DALLAVEX.ini"));
             ini.SetValue("SettingApp", "MainAppFileName", "FakeShell.exe");
             ini.SetValue("SettingUpdateApp", "Title", "更新测试");
