@@ -150,6 +150,7 @@ namespace Shell.Tests
                 if (!shell.WaitForExit(60000)) shell.Kill();
                 var args = Path.Combine(inst, "updator-args.txt");
                 TestUi.Pump(() => File.Exists(args), 10000);
+                Assert.True(File.Exists(args), "no updator start in " + inst + ", shell exit code " + shell.ExitCode);
                 Assert.Equal("autostart", File.ReadAllText(args));
             }
         }
