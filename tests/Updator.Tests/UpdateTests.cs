@@ -21,7 +21,7 @@ namespace Updator.Tests
     {
         public string Dir { get; } = TempDir.Make();
         public WebHost Host { get; } = new WebHost(TempDir.Make());
-        readonly UpdatePackageCfg _server = new UpdatePackageCfg { Product = "Demo", ShortCompany = "kt" };
+        readonly UpdatePackageCfg _server = new UpdatePackageCfg { Product = "Demo", ShortCompany = "kt", PackageVersion = "1.1.0" };
         string PackageDir => Path.Combine(Host.Root, "software", "download", "kt", "Demo", "windows", "latest");
 
         public Installation()
@@ -29,7 +29,7 @@ namespace Updator.Tests
             Singleton<UIniCfg>.Instance.Load(Path.Combine(Dir, "DALLAVEX.ini"));
             Singleton<UIniCfg>.Instance.SetValue("SettingApp", "WebHost", Host.Url);
             Directory.CreateDirectory(PackageDir);
-            USerialize.ToXML(new UpdatePackageCfg { Product = "Demo", ShortCompany = "kt" }, Path.Combine(Dir, "Demo.verinfo.cfg"));
+            USerialize.ToXML(new UpdatePackageCfg { Product = "Demo", ShortCompany = "kt", PackageVersion = "1.0.0" }, Path.Combine(Dir, "Demo.verinfo.cfg"));
             Directory.SetCurrentDirectory(Dir);
         }
 
@@ -84,7 +84,10 @@ namespace Updator.Tests
                 Assert.False(inst.Has("old.txt"));
                 Assert.Equal("local updator", inst.Read("updator.exe"));
                 Assert.False(Directory.Exists(Path.Combine(UpdateFileConsts.DownloadTmp, "Demo")));
-                Assert.Contains(uc.Controls.OfType<ListBox>().Single().Items.Cast<string>(), l => l.Contains("同步文件new.txt"));
+                var lines = uc.Controls.OfType<ListBox>().Single().Items.Cast<string>();
+                Assert.Contains(lines, l => l.Contains("同步文件new.txt"));
+                Assert.DoesNotContain(lines, l => l.Contains("同步版本"));
+                Assert.Equal("1.1.0", USerialize.FromXML<UpdatePackageCfg>(Path.Combine(inst.Dir, "Demo.verinfo.cfg")).PackageVersion);
             }
         }
 

@@ -24,8 +24,7 @@ namespace Updator
             try
             {
                 TaskUpdateParam ps = param as TaskUpdateParam;
-                FileInfo fi = new FileInfo(ps.CfgFiles[ps.CurCfgFileIndex]);
-                File.Copy(ps.CfgFiles[ps.CurCfgFileIndex], Path.Combine(ps.LocalAppFilesDir, fi.Name),true);
+                File.Copy(Path.Combine(ps.LocalDownloadFilesDir, ps.LocalCfg.Product + ".verinfo.cfg"), ps.CfgFiles[ps.CurCfgFileIndex], true);
 
                 return true;
             }catch(Exception e)
