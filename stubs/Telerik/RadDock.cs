@@ -64,7 +64,13 @@ namespace Telerik.WinControls.UI.Docking
                 var page = new TabPage();
                 page.Controls.Add(host);
                 if (DocumentManager.DocumentInsertOrder == DockWindowInsertOrder.InFront)
+                {
+                    // Mono's TabControl keeps the selected index on Insert, so the selected tab
+                    // is chosen again to keep its page shown until the new one is activated.
+                    var selected = _main.Tabs.SelectedTab;
                     _main.Tabs.TabPages.Insert(0, page);
+                    if (selected != null) _main.Tabs.SelectedTab = selected;
+                }
                 else
                     _main.Tabs.TabPages.Add(page);
                 host.DockState = DockState.TabbedDocument;

@@ -355,7 +355,9 @@ namespace Shell.Tests
             {
                 var pkg = Path.Combine(host.Root, "software", "download", "kt", "Extra", "windows", "latest");
                 Directory.CreateDirectory(pkg);
-                File.WriteAllText(Path.Combine(pkg, "Extra.plugin.dll"), "plugin bytes");
+                TestUi.Compile(Path.Combine(pkg, "Extra.plugin.dll"), false,
+                    "[DalteNia.MeldeTor.Service.PluginControl(DisplayName = \"Extra\", Cat = \"Tools\")] public class Extra : System.Windows.Forms.UserControl { }",
+                    "System.dll", "System.Windows.Forms.dll", Path.Combine(Shell.AppDir, "DalteNia.MeldeTor.Service.dll"));
                 var cfg = new UpdatePackageCfg { Product = "Extra", ShortCompany = "kt", URLBase = host.Url + "/software/download", Description = "额外插件" };
                 cfg.Items.Add(new UpdateFileItem { FileRelPath = "Extra.plugin.dll", Ope = EUpdateFileOpe.eNone, FileMD5 = TestUi.Md5(Path.Combine(pkg, "Extra.plugin.dll")) });
                 USerialize.ToXML(cfg, Path.Combine(pkg, "Extra.verinfo.cfg"));
@@ -380,7 +382,8 @@ namespace Shell.Tests
                     install.PerformClick();
                     TestUi.Pump(() => !install.Enabled);
                     TestUi.Pump(() => install.Enabled, 20000);
-                    Assert.Equal("plugin bytes", File.ReadAllText(Path.Combine(target, "Extra.plugin.dll")));
+                    Assert.Equal(TestUi.Md5(Path.Combine(pkg, "Extra.plugin.dll")), TestUi.Md5(Path.Combine(target, "Extra.plugin.dll")));
+                    Assert.Contains(TestUi.All(bar).OfType<IconPanel>().SelectMany(p => p.Controls.OfType<Button>()), b => b.Text == "Extra");
                 }
                 Directory.Delete(target, true);
             }

@@ -36,10 +36,7 @@ namespace DalteNia.MeldeTor.Service
         /// </summary>
         public List<FormPluginConfig> GetPluginCfgsFromCurDir()
         {
-            // The result is computed once per instance; later calls return the same list even if
-            // the plugin folders have changed.
-            if (list != null) return list;
-
+            // Every call reads the plugin folders again, so a reload after Install shows new plugins.
             list = new List<FormPluginConfig>();
             UDirectory.SetAppDirectory();
             // This changes the process-wide current directory and leaves it pointing to plugins,
