@@ -111,8 +111,8 @@ static int list_add(char *buf, unsigned size, unsigned *used, const char *name)
     return 1;
 }
 
-long GetPrivateProfileString(const char *section, const char *key, const char *def,
-                             char *buf, unsigned size, const char *path)
+unsigned GetPrivateProfileString(const char *section, const char *key, const char *def,
+                                 char *buf, unsigned size, const char *path)
 {
     ini_file f;
     char name[65536], value[65536];
@@ -183,8 +183,8 @@ static void insert_line(ini_file *f, int at, char *text)
     f->count++;
 }
 
-long WritePrivateProfileString(const char *section, const char *key, const char *value,
-                               const char *path)
+int WritePrivateProfileString(const char *section, const char *key, const char *value,
+                              const char *path)
 {
     ini_file f;
     long ret;

@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Dorvitec.Core;
 using Dorvitec.Core.Network;
@@ -72,6 +76,25 @@ namespace Core.Tests
             cached.FlushCache();
             Assert.Equal("1", new UIniCfg(file).GetValue("A", "k"));
         }
+
+        [Fact]
+        public void ClearingSectionsRemovesThemFromTheFileAndTheCache()
+        {
+            var file = NewIni();
+            var cached = new UIniCfg(file, true);
+            cached.SetValue("A", "k", "1");
+            cached.SetValue("B", "k", "2");
+            cached.ClearSection("A");
+            cached.FlushCache();
+            Assert.Equal(new[] { "B" }, new UIniCfg(file).GetAllSesstions());
+            Assert.Equal("", cached.GetValue("A", "k", ""));
+
+            var plain = new UIniCfg(file);
+            plain.SetValue("C", "k", "3");
+            plain.ClearAllSection();
+            Assert.Equal("gone", plain.GetValue("B", "k", "gone"));
+            Assert.Equal("gone", plain.GetValue("C", "k", "gone"));
+        }
     }
 
     public class CtrlFormExtTests
@@ -90,6 +113,41 @@ namespace Core.Tests
             var tabs = CtrlFormExt.CreateTabs(titled, untitled, other);
             Assert.Equal(new[] { "关于", "plain", "noTitleProperty" },
                 tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+        }
+
+        [Fact]
+        public void ShowInInvisibleFormCreatesTheControlButKeepsItsWindowHidden()
+        {
+            var ctl = new UserControl();
+            ctl.ShowInInvisibleForm();
+            Assert.True(ctl.IsHandleCreated);
+            Assert.False(ctl.FindForm().Visible);
+            ctl.FindForm().Dispose();
+        }
+
+        [Fact]
+        public void DraggingByAChildMovesTheWindowAsFarAsTheCursor()
+        {
+            using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(100, 100), Size = new Size(400, 300) })
+            {
+                var child = new Panel { Location = new Point(50, 40), Size = new Size(100, 50) };
+                form.Controls.Add(child);
+                child.LeftMouseMoveForm();
+                form.Show();
+                TestUi.Pump(() => false, 200);
+                var start = form.Location;
+                Cursor.Position = child.PointToScreen(new Point(5, 5));
+                Raise(child, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Cursor.Position = new Point(Cursor.Position.X + 30, Cursor.Position.Y + 20);
+                Raise(child, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 35, 25, 0));
+                Assert.Equal(new Point(start.X + 30, start.Y + 20), form.Location);
+            }
+        }
+
+        internal static void Raise(Control ctl, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null)
+                ?.Invoke(ctl, new object[] { e });
         }
     }
 
@@ -120,8 +178,11 @@ namespace Core.Tests
                 var errors = new List<HttpDownloaderArgs>();
                 var dl = new HttpDownloader();
                 dl.DownloadProgressed += (s, e) => errors.Add(e);
-                Assert.False(dl.Download(host.Url + "/missing.bin", Path.Combine(TempDir.Make(), "m.bin")));
+                var installed = Path.Combine(TempDir.Make(), "m.bin");
+                File.WriteAllText(installed, "installed");
+                Assert.False(dl.Download(host.Url + "/missing.bin", installed));
                 Assert.True(Assert.Single(errors).HasErr);
+                Assert.Equal("installed", File.ReadAllText(installed));
             }
         }
     }
@@ -134,11 +195,62 @@ namespace Core.Tests
             var grid = new DataGridView { AllowUserToAddRows = false };
             grid.Columns.Add("Name", "Name");
             grid.Columns.Add("Size", "Size");
-            grid.Rows.Add("a.dll", "12");
-            grid.Rows.Add("b.dll", "34");
+            grid.Columns.Add("Note", "Note");
+            grid.Rows.Add("a.dll", "12", "x");
+            grid.Rows.Add("b.dll", null, "y");
             var sw = new StringWriterStream();
             gridviewhelper.WriteGrid2XLS(sw.Writer, true, grid);
-            Assert.Equal("Name\tSize\na.dll\t12\nb.dll\t34\n", sw.Text().Replace("\r\n", "\n"));
+            Assert.Equal("Name\tSize\tNote\na.dll\t12\tx\nb.dll\t\ty\n", sw.Text().Replace("\r\n", "\n"));
+        }
+
+        static void ClickHeader(DataGridView grid, int column)
+        {
+            // A header click reports its point relative to the header cell.
+            typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(column, -1, 10, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+        }
+
+        static IEnumerable<string> Column(DataGridView grid, int column) =>
+            grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column].Value.ToString());
+
+        [Fact]
+        public void AHeaderClickSortsUpThenDownAndANumericColumnByValue()
+        {
+            var grid = new DataGridView { AllowUserToAddRows = false };
+            grid.Columns.Add("Name", "Name");
+            grid.Columns.Add("Size", "Size");
+            grid.Rows.Add("b", "10");
+            grid.Rows.Add("a", "9");
+            grid.Rows.Add("c", "100");
+            grid.SetColumSortable("Size", gridviewhelper.ESortType.EDoubleSort);
+            ClickHeader(grid, 1);
+            Assert.Equal(new[] { "9", "10", "100" }, Column(grid, 1));
+            ClickHeader(grid, 1);
+            Assert.Equal(new[] { "100", "10", "9" }, Column(grid, 1));
+            Assert.Equal(SortOrder.Descending, grid.Columns[1].HeaderCell.SortGlyphDirection);
+        }
+
+        [Fact]
+        public void ABoundGridSortsOnAHeaderClickOncePerClickAfterARebind()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name");
+            table.Rows.Add("b");
+            table.Rows.Add("a");
+            table.Rows.Add("c");
+            using (var form = new Form())
+            {
+                var grid = new DataGridView { AllowUserToAddRows = false };
+                form.Controls.Add(grid);
+                form.Show();
+                grid.SetSortable();
+                grid.DataSource = table;
+                grid.DataSource = table.Copy();
+                ClickHeader(grid, 0);
+                Assert.Equal(new[] { "a", "b", "c" }, Column(grid, 0));
+                ClickHeader(grid, 0);
+                Assert.Equal(new[] { "c", "b", "a" }, Column(grid, 0));
+            }
         }
 
         class StringWriterStream

@@ -97,6 +97,7 @@ namespace Updator.Tests
             using (var inst = new Installation())
             {
                 inst.Serve("same.txt", EUpdateFileOpe.eForceUpdate, "same");
+                inst.Serve("gone.txt", EUpdateFileOpe.eRemove, "");
                 inst.Local("same.txt", "same");
                 var before = File.GetLastWriteTimeUtc(Path.Combine(inst.Dir, "same.txt"));
                 var ps = new TaskUpdateParam();
@@ -108,6 +109,14 @@ namespace Updator.Tests
                 Assert.Equal(0, inst.Requests("same.txt"));
                 Assert.Equal(before, File.GetLastWriteTimeUtc(Path.Combine(inst.Dir, "same.txt")));
             }
+        }
+
+        [Fact]
+        public void APackageOfAnotherVersionNeedsAnUpdate()
+        {
+            var local = new UpdatePackageCfg { PackageVersion = "1.0.0" };
+            Assert.True(local.IsUpdateNeed(new UpdatePackageCfg { PackageVersion = "1.1.0" }));
+            Assert.False(local.IsUpdateNeed(new UpdatePackageCfg { PackageVersion = "1.0.0" }));
         }
 
         [Fact]

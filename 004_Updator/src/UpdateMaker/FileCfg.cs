@@ -131,10 +131,11 @@ namespace UpdateMaker
                 FileMD5 = Hasher.HashFile(o, HashType.MD5)
             }).ToList();
 
-            if (updfiles.Count != olditems.Count)
+            // The same count with other files is a mismatch too.
+            if (updfiles.Count != olditems.Count || updfiles.Select(o => o.FileRelPath.ToLower()).Except(olditems.Select(o => o.FileRelPath.ToLower())).Any())
             {
                 Console.ForegroundColor = ConsoleColor.Red;
-                Console.WriteLine("当前发布的软件文件列表，和之前的模板数量不一致，请检查");
+                Console.WriteLine("当前发布的软件文件列表，和之前的模板不一致，请检查");
                 var newitems = updfiles.Select(o => o.FileRelPath.ToLower());
                 var olditemss = olditems.Select(o => o.FileRelPath.ToLower());
                 var commitems = newitems.Intersect(olditemss);
@@ -349,6 +350,7 @@ namespace UpdateMaker
 
 
         [Browsable(false)]
+        [XmlIgnore]
         public string _AppDir
         {
             get { return _appdir; }
@@ -400,7 +402,7 @@ namespace UpdateMaker
             {
                 return false;
             }
-            return false;
+            return true;
         }
     }//end class
 
@@ -416,8 +418,10 @@ namespace UpdateMaker
             ret.Items = new BindingList<UpdateFileItem>();
             var item = new UpdateFileItem();
             var relpath = typeof(MakeUpdateExeSelfCfg).Assembly.ManifestModule.Name;
+            // The program's own file, wherever the working directory is.
+            var selfpath = typeof(MakeUpdateExeSelfCfg).Assembly.Location;
             item.FileRelPath = relpath;
-            item.FileMD5 = Hasher.HashFile(relpath, HashType.MD5);
+            item.FileMD5 = Hasher.HashFile(selfpath, HashType.MD5);
             item.Ope = EUpdateFileOpe.eNone;
             ret.Items.Add(item);
 
@@ -425,7 +429,7 @@ namespace UpdateMaker
             ret.Description = Application.ProductName;
             ret.ShortCompany = "kt";
             ret.Product = Application.ProductName;
-            var asssem = System.Reflection.Assembly.LoadFile(Path.Combine(Directory.GetCurrentDirectory(), ret.PackageMainFile));
+            var asssem = System.Reflection.Assembly.LoadFile(selfpath);
             var verinfo = AssembleVerInfo.getProductVersion(asssem);
             ret.PackageVersion = verinfo;
             ret.Platform = EUpdatePackagePlatform.windows;

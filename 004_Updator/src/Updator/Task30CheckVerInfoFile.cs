@@ -57,7 +57,8 @@ namespace Updator
             foreach (UpdateFileItem item in ps.ServerCfg.Items)
             {
                 string f = Path.Combine(ps.LocalAppFilesDir,item.FileRelPath);
-                if (item.Ope == EUpdateFileOpe.eRemove)
+                // A file to remove counts only while it is still there.
+                if (item.Ope == EUpdateFileOpe.eRemove && File.Exists(f))
                 {
                     ps.Items.Add(item);
                 }

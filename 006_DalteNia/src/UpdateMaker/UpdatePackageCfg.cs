@@ -47,7 +47,7 @@ namespace UpdateMaker
             if (items.Count != olditems.Count)
             {
                 System.Console.ForegroundColor = System.ConsoleColor.Red;
-                System.Console.WriteLine("当前发布的软件文件列表，和之前的模板数量不一致，请检查");
+                System.Console.WriteLine("当前发布的软件文件列表，和之前的模板不一致，请检查");
                 var newrelfiles = items.Select(o => o.FileRelPath.ToLower());
                 var oldrelfiles = olditems.Select(o => o.FileRelPath.ToLower());
                 var relfiles = newrelfiles.Intersect(oldrelfiles);

@@ -70,7 +70,9 @@ namespace Updator
                 }
                 if (i.Ope == EUpdateFileOpe.eRemove)
                 {
-                    t.Items.Add(i);
+                    // A file to remove counts only while it is still there.
+                    if (File.Exists(localpath))
+                        t.Items.Add(i);
                     continue;
                 }
                 if (i.Ope == EUpdateFileOpe.eForceUpdate)

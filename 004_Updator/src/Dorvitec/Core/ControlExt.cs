@@ -21,9 +21,10 @@ namespace Dorvitec.Core
             {
                 returnFlag = true;
             }
-            else if (Process.GetCurrentProcess().ProcessName == "devenv")
+            else
             {
-                returnFlag = true;
+                using (Process process = Process.GetCurrentProcess())
+                    returnFlag = process.ProcessName == "devenv";
             }
 
             return returnFlag;

@@ -62,10 +62,12 @@ namespace Dorvitec.Core
             {
                 if (e.Button == MouseButtons.Left)
                 {
-                    // Stores the click point inside the control, negated. The control's top-left
-                    // then stays at the same distance from the cursor. Example: a click at (30,10)
-                    // with the cursor at screen (500,300) places the window at (470,290).
-                    mouseOff = new Point(-e.X, -e.Y);
+                    // Stores where the host window's top-left lies from the cursor, so the window
+                    // keeps that distance while dragged, also when the click lands on a child
+                    // control away from the window's corner.
+                    Form host = form.GetHostForm();
+                    Point down = form.PointToScreen(e.Location);
+                    mouseOff = host == null ? new Point(-e.X, -e.Y) : new Point(host.Left - down.X, host.Top - down.Y);
                     leftFlag = true;
                 }
             };
@@ -114,19 +116,20 @@ namespace Dorvitec.Core
                   }
               };
 
-            // Only the form's current direct children are covered. Controls nested in containers
-            // or added later do not react to Esc.
-            foreach (Control ctrl in form.Controls)
-            {
-                ctrl.KeyDown += (s, e) =>
+            // Only the form's current direct children are covered, and only when IncludeAllCtrols
+            // is set. Controls nested in containers or added later do not react to Esc.
+            if (IncludeAllCtrols)
+                foreach (Control ctrl in form.Controls)
                 {
-                    if (e.KeyCode == System.Windows.Forms.Keys.Escape)
+                    ctrl.KeyDown += (s, e) =>
                     {
-                        form.DialogResult = DialogResult.Cancel;
-                        form.Close();
-                    }
-                };
-            }
+                        if (e.KeyCode == System.Windows.Forms.Keys.Escape)
+                        {
+                            form.DialogResult = DialogResult.Cancel;
+                            form.Close();
+                        }
+                    };
+                }
         }
 
 
@@ -241,7 +244,9 @@ namespace Dorvitec.Core
             form.Visible = false;
             form.ShowInTaskbar = false;
             form.SetControl(ctl);
+            // Show creates the window and the control's handles; Hide keeps the window off screen.
             form.Show();
+            form.Hide();
         }
 
      

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -14,15 +15,15 @@ namespace Dorvitec.Core
         #region
 
         [DllImport("kernel32", EntryPoint = "WritePrivateProfileString")]
-        private static extern long WritePrivateProfileString(string section,
+        private static extern int WritePrivateProfileString(string section,
             string key, string val, string filePath);
 
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
-        private static extern long GetPrivateProfileString(string section, string key, string def,
+        private static extern int GetPrivateProfileString(string section, string key, string def,
                                                            StringBuilder retVal, int size, string filePath);
 
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
-        private static extern long GetPrivateProfileStringbytesVer(string section, string key,
+        private static extern int GetPrivateProfileStringbytesVer(string section, string key,
             string def, byte[] retVal, int size, string filePath);
 
         /// <summary>
@@ -32,9 +33,10 @@ namespace Dorvitec.Core
         /// <returns></returns>
         public void ClearAllSection()
         {
-            // A null section is passed straight to WritePrivateProfileString; see ClearSection for
-            // what a null key does.
-            SetValue(null, null, null);
+            // Each section is removed in turn: a null section would only flush the system's
+            // buffer.
+            foreach (var section in GetAllSesstions())
+                ClearSection(section);
         }
 
         /// <summary>
@@ -45,8 +47,10 @@ namespace Dorvitec.Core
         /// <returns></returns>
         public void ClearSection(string Section)
         {
-            // A null key makes WritePrivateProfileString remove the whole section.
-            SetValue(Section, null, null);
+            // Cached keys of the section go too, so later reads and FlushCache do not bring them
+            // back. A null key makes WritePrivateProfileString remove the whole section.
+            _cache?.Keys.Where(k => string.Equals(k.Item1, Section, StringComparison.OrdinalIgnoreCase)).ToList().ForEach(k => _cache.Remove(k));
+            WritePrivateProfileStringRaw(Section, null, null, this._cfgname);
         }
         /// <summary>
         /// 读取所有的Session

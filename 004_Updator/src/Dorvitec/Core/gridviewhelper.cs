@@ -70,9 +70,11 @@ namespace Dorvitec.Core
         {
             DataGridView dgv = sender as DataGridView;
             string rowNum = (e.RowIndex + 1).ToString();
-            StringFormat f = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-            Rectangle headerbounds = new Rectangle(e.RowBounds.Left, e.RowBounds.Top, dgv.RowHeadersWidth, e.RowBounds.Height);
-            e.Graphics.DrawString(rowNum, dg.Font, SystemBrushes.ControlText, headerbounds, f);
+            using (StringFormat f = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+            {
+                Rectangle headerbounds = new Rectangle(e.RowBounds.Left, e.RowBounds.Top, dgv.RowHeadersWidth, e.RowBounds.Height);
+                e.Graphics.DrawString(rowNum, dg.Font, SystemBrushes.ControlText, headerbounds, f);
+            }
         };
         }
 
@@ -175,13 +177,18 @@ namespace Dorvitec.Core
         {
             // Programmatic mode stops the grid's built-in sort, so clicks are handled only by the
             // handler below.
-            dgv.Columns[columnindex].SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;
+            var column = dgv.Columns[columnindex];
+            column.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;
+            System.Collections.IComparer comparer = sorttype == ESortType.EDoubleSort
+                ? (System.Collections.IComparer)new DoubleDataGridViewComparer(column)
+                : new StringDataGridViewComparer(column);
             dgv.ColumnHeaderMouseClick += (sender, e) =>
             {
                 // The click event is grid-wide, so each column's handler checks that the click
-                // landed on its own column.
-                System.Windows.Forms.DataGridView.HitTestInfo hitInfo = dgv.HitTest(e.X, e.Y);
-                if (hitInfo.ColumnIndex != columnindex) return;
+                // landed on its own column (e.X and e.Y are relative to the header cell, so the
+                // event's column index tells), and that this column is still in the grid: a rebind
+                // replaces the columns and their handlers are added again.
+                if (e.ColumnIndex != columnindex || dgv.Columns[columnindex] != column) return;
                 if (dgv.Columns[columnindex].SortMode != System.Windows.Forms.DataGridViewColumnSortMode.Programmatic)
                 {
                     return;
@@ -190,20 +197,22 @@ namespace Dorvitec.Core
                 switch (order)
                 {
 
-                    case System.Windows.Forms.SortOrder.Ascending:
+                    case System.Windows.Forms.SortOrder.Descending:
                     case System.Windows.Forms.SortOrder.None:
                         {
-                            // The comparer reads the glyph while sorting. It is still None or
-                            // Ascending here, which gives ascending order, and it is updated only
-                            // after the sort.
-                            dgv.Sort(new StringDataGridViewComparer(dgv.Columns[columnindex]));
+                            // The comparer reads the glyph while sorting, so it is set first.
                             dgv.Columns[columnindex].HeaderCell.SortGlyphDirection = System.Windows.Forms.SortOrder.Ascending;
+                            // A bound grid refuses a comparer, so its data source sorts the column.
+                            if (dgv.DataSource != null) dgv.Sort(column, ListSortDirection.Ascending);
+                            else dgv.Sort(comparer);
                         }
                         break;
 
                     default:
                         {
                             dgv.Columns[columnindex].HeaderCell.SortGlyphDirection = System.Windows.Forms.SortOrder.Descending;
+                            if (dgv.DataSource != null) dgv.Sort(column, ListSortDirection.Descending);
+                            else dgv.Sort(comparer);
                         }
                         break;
                 }
@@ -295,9 +304,9 @@ namespace Dorvitec.Core
                     }
                     catch (System.Exception)
                     {
-                        // A null cell throws on ToString and ends that row. The line is still
-                        // written as far as it got: the cells "a", null, "c" produce "a\t".
-                        break;
+                        // A null cell throws on ToString and is left empty: the cells "a", null,
+                        // "c" produce "a\t\tc".
+                        continue;
                     }
                 }
                 sw.WriteLine(values);

@@ -27,19 +27,22 @@ namespace UpdateMaker.Utils
                     //计算MD5
                     case HashType.MD5:
                         using (System.IO.FileStream input = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        using (var hash = MD5.Create())
                         {
-                            return MakeHashString(MD5.Create().ComputeHash(input));
+                            return MakeHashString(hash.ComputeHash(input));
                         }
                     case HashType.SHA1:
                         using (System.IO.FileStream input = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        using (var hash = SHA1.Create())
                         {
-                            return MakeHashString(SHA1.Create().ComputeHash(input));
+                            return MakeHashString(hash.ComputeHash(input));
                         }
 
                     case HashType.SHA512:
                         using (System.IO.FileStream input = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        using (var hash = SHA512.Create())
                         {
-                            return MakeHashString(SHA512.Create().ComputeHash(input));
+                            return MakeHashString(hash.ComputeHash(input));
                         }
                     default:
                         return "";

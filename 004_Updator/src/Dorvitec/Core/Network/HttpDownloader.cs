@@ -31,9 +31,10 @@ namespace Dorvitec.Core.Network
         {
             string dir = Path.GetDirectoryName(path) + "\\temp";
             Directory.CreateDirectory(dir);
-            string fileTempName = path;
-            // An existing file at the target is deleted first so that Append mode starts from an
-            // empty file.
+            // The bytes go to the temp folder first and replace the target only once complete, so
+            // a failed download leaves an existing file at the target as it was.
+            string fileTempName = Path.Combine(dir, Path.GetFileName(path));
+            // A leftover temp file is deleted first so that Append mode starts from an empty file.
             if (File.Exists(fileTempName))
             {
                 File.Delete(fileTempName);
@@ -45,26 +46,32 @@ namespace Dorvitec.Core.Network
                 {
                     HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
                     request.Timeout = timeout;
-                    HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                    Stream stream = response.GetResponseStream();
-                    byte[] bArr = new byte[1024];
-                    // Reads in 1024-byte blocks; a read returning 0 marks the end of the stream.
-                    int size = stream.Read(bArr, 0, (int)bArr.Length); int sum = 0;
-                    while (size > 0)
+                    using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                    using (Stream stream = response.GetResponseStream())
                     {
-                        sum += size;
-                        // Raised once per block before it is written, so a 2500-byte file reports
-                        // totals 1024, 2048, 2500.
-                        this.DownloadProgressed?.Invoke( this , new HttpDownloaderArgs 
-                            { SumDownLoad = sum ,   FileName = path});
-                        fs.Write(bArr, 0, size);
-                        size = stream.Read(bArr, 0, (int)bArr.Length);
-                   }
-                    fs.Close();
-                    stream.Close();
-
-                    return true;
+                        byte[] bArr = new byte[1024];
+                        // Reads in 1024-byte blocks; a read returning 0 marks the end of the stream.
+                        int size = stream.Read(bArr, 0, (int)bArr.Length); int sum = 0;
+                        while (size > 0)
+                        {
+                            sum += size;
+                            // Raised once per block before it is written, so a 2500-byte file reports
+                            // totals 1024, 2048, 2500.
+                            this.DownloadProgressed?.Invoke( this , new HttpDownloaderArgs 
+                                { SumDownLoad = sum ,   FileName = path});
+                            fs.Write(bArr, 0, size);
+                            size = stream.Read(bArr, 0, (int)bArr.Length);
+                       }
+                        fs.Close();
+                        stream.Close();
+                    }
                 }
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+                File.Move(fileTempName, path);
+                return true;
             }
             catch (Exception ex)
             {
