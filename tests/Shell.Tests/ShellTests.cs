@@ -140,6 +140,14 @@ namespace Shell.Tests
         }
 
         [Fact]
+        public void APackageOfAnotherVersionNeedsAnUpdate()
+        {
+            var local = new UpdatePackageCfg { PackageVersion = "1.0.0" };
+            Assert.True(local.IsUpdateNeed(new UpdatePackageCfg { PackageVersion = "1.1.0" }));
+            Assert.False(local.IsUpdateNeed(new UpdatePackageCfg { PackageVersion = "1.0.0" }));
+        }
+
+        [Fact]
         public void WithANewerPackageTheShellStartsTheUpdatorWithAutostart()
         {
             Shell.Prepare();
@@ -284,6 +292,15 @@ namespace Shell.Tests
         }
 
         [Fact]
+        public void AMethodWithoutABoundControlStillGetsItsButton()
+        {
+            var run = new PluginControlMethodAttribute { Name = "Run", ImageRelPath = "icon.png", Method = typeof(UCOutput).GetMethod("Refresh") };
+            var strip = new DynamicToolStrip();
+            strip.LoadIntoUI(new List<PluginControlMethodAttribute> { run });
+            Assert.Equal("Run", strip.Items.Cast<ToolStripItem>().Single().Text);
+        }
+
+        [Fact]
         public void AnotherMachinesCodeIsRefused()
         {
             Assert.False(AuthorizeHelper.IsMyHardwareIDs("AA:BB:CC:DD:EE:FF0".Encrypt()));
@@ -326,6 +343,8 @@ namespace Shell.Tests
         public void AboutShowsCompanyQrAgreementAndModules()
         {
             Shell.Prepare();
+            Singleton<UIniCfg>.Instance.SetValue("SettingApp", "ShowAdvSetting", null);
+            Assert.False(SettingApp.Instance.ShowAdvSetting);
             var about = new UCAboutContainer();
             var tabs = TestUi.Find<TabControl>(about);
             Assert.Equal(new[] { "关于", "用户协议", "模块信息" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
@@ -386,6 +405,42 @@ namespace Shell.Tests
                     Assert.Contains(TestUi.All(bar).OfType<IconPanel>().SelectMany(p => p.Controls.OfType<Button>()), b => b.Text == "Extra");
                 }
                 Directory.Delete(target, true);
+            }
+        }
+
+        [Fact]
+        public void AFailedPluginListOrDownloadIsReportedAndInstallsNothing()
+        {
+            Shell.Prepare();
+            using (var host = new WebHost(TempDir.Make()))
+            {
+                File.WriteAllText(Path.Combine(host.Root, "plugins.json"), "<html>not a list</html>");
+                var ini = Singleton<UIniCfg>.Instance;
+                ini.SetValue("SettingApp", "EnableFindPlugins", "True");
+                ini.SetValue("SettingApp", "GetPluginInfoURL", host.Url + "/plugins.json");
+                using (var form = new Form())
+                {
+                    var list = new UCPluginAvailable { Dock = DockStyle.Fill };
+                    form.Controls.Add(list);
+                    form.Show();
+                    Assert.NotEqual("", list.Controls.Find("label1", true).Single().Text);
+                    Assert.Equal(0, TestUi.Find<DataGridView>(list).Rows.Count);
+                }
+
+                var cfg = new UpdatePackageCfg { Product = "Gone", ShortCompany = "kt", URLBase = host.Url + "/software/download" };
+                cfg.Items.Add(new UpdateFileItem { FileRelPath = "Gone.plugin.dll", Ope = EUpdateFileOpe.eNone, FileMD5 = "00" });
+                var fd = Path.Combine(UpdateFileConsts.DownloadTmp, "Gone");
+                Directory.CreateDirectory(fd);
+                USerialize.ToXML(cfg, Path.Combine(fd, "Gone.verinfo.cfg"));
+                var p = new Updator.TaskUpdateParam
+                {
+                    CfgFiles = new List<string> { Path.Combine(fd, "Gone.verinfo.cfg") },
+                    ServerCfg = cfg,
+                    LocalAppFilesDir = Path.Combine("plugins", "Gone"),
+                    LocalDownloadFilesDir = fd,
+                };
+                Assert.False(new Updator.Tasks.TaskInstallPlugin().Run(p));
+                Assert.False(File.Exists(Path.Combine(Shell.AppDir, "plugins", "Gone", "Gone.verinfo.cfg")));
             }
         }
     }

@@ -145,9 +145,8 @@ namespace DalteNia.MeldeTor.Settings
             get
             {
                 var v = Singleton<UIniCfg>.Instance.GetValue("SettingApp", "ShowAdvSetting", "");
-                // There is no default for this key, so bool.Parse throws when the key is missing
-                // or empty.
-                return bool.Parse(v);
+                // A missing or empty key reads as false.
+                return v.ToBool();
 
             }
         }

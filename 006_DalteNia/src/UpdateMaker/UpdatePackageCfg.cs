@@ -43,8 +43,8 @@ namespace UpdateMaker
         {
             List<string> sfiles = UDirectory.GetAllSubFiles(dir, "*.*").Where(o => !SettingUpdateMakerIgnore.IsIgnore(o, dir)).ToList();
             var items = sfiles.Select(o => new UpdateFileItem { FileRelPath = o.Substring(dir.Length + 1), Ope = o.FromFileExt(), BuildTime = AssembleHelper.GetLastChangedTime(o), FileMD5 = Hasher.HashFile(o, UpdateMaker.Utils.HashType.MD5) }).ToList();
-            //对比
-            if (items.Count != olditems.Count)
+            //对比：数量相同而文件不同也不一致
+            if (items.Count != olditems.Count || items.Select(o => o.FileRelPath.ToLower()).Except(olditems.Select(o => o.FileRelPath.ToLower())).Any())
             {
                 System.Console.ForegroundColor = System.ConsoleColor.Red;
                 System.Console.WriteLine("当前发布的软件文件列表，和之前的模板不一致，请检查");
@@ -212,7 +212,7 @@ namespace UpdateMaker
        
         private DateTime _MadeTime = DateTime.Now;
         [DisplayName("生成时间")]
-        private DateTime MadeTime
+        public DateTime MadeTime
         {
             get { return _MadeTime; }
             set { _MadeTime = value; }
@@ -226,6 +226,7 @@ namespace UpdateMaker
         private string _appdir;
 
         [Browsable(false)]
+        [XmlIgnore]
         public string _AppDir
         {
             get { return _appdir; }
@@ -347,7 +348,7 @@ namespace UpdateMaker
                 return false;
             }
 
-            return false;
+            return true;
         }
     }
 }

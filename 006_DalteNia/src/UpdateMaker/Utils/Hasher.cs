@@ -28,25 +28,31 @@ namespace UpdateMaker.Utils
                         using (FileStream fileStreamMD5 =
                             new FileStream(filePath, FileMode.Open, FileAccess.Read))
                         {
-                            MD5 md5 = MD5.Create();
-                            var md5hashs = md5.ComputeHash(fileStreamMD5);
-                            return MakeHashString(md5hashs);
+                            using (MD5 md5 = MD5.Create())
+                            {
+                                var md5hashs = md5.ComputeHash(fileStreamMD5);
+                                return MakeHashString(md5hashs);
+                            }
                         }
                     case HashType.SHA1:
                         using (FileStream fileStreamSHA1 =
                             new FileStream(filePath, FileMode.Open, FileAccess.Read))
                         {
-                            SHA1 sha1 = SHA1.Create();
-                            var sha1hashs = sha1.ComputeHash(fileStreamSHA1);
-                            return MakeHashString(sha1hashs);
+                            using (SHA1 sha1 = SHA1.Create())
+                            {
+                                var sha1hashs = sha1.ComputeHash(fileStreamSHA1);
+                                return MakeHashString(sha1hashs);
+                            }
                         }
                     case HashType.SHA512:
                         using (FileStream fileStreamMD5 =
                             new FileStream(filePath, FileMode.Open, FileAccess.Read))
                         {
-                            SHA512 sha512 = SHA512.Create();
-                            var sha512hashs = sha512.ComputeHash(fileStreamMD5);
-                            return MakeHashString(sha512hashs);
+                            using (SHA512 sha512 = SHA512.Create())
+                            {
+                                var sha512hashs = sha512.ComputeHash(fileStreamMD5);
+                                return MakeHashString(sha512hashs);
+                            }
                         }
                     default:
                         return "";

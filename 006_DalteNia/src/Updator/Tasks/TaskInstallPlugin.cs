@@ -30,11 +30,14 @@ namespace Updator.Tasks
         {
             TaskUpdateParam ths = servercfg as TaskUpdateParam;
             
-            RunTask(  typeof(Task30CheckVerInfoFile), ths);
+            // Nothing to install or a failed download ends the install as failed.
+            if (!RunTask(  typeof(Task30CheckVerInfoFile), ths))
+                return false;
           
 
 
-            RunTask(typeof(Task40DownLoadFiles), ths);
+            if (!RunTask(typeof(Task40DownLoadFiles), ths))
+                return false;
 
 
             RunTask(typeof(Task50LocalFileSync), ths);

@@ -77,6 +77,7 @@ namespace Updator.Tasks
                     catch (Exception err)
                     {
                         this.StatusChanged?.Invoke(this, new UpateTaskArgs { Msg = "同步文件" + item.FileRelPath + "失败" + Environment.NewLine + err.ToString(), ProcStatus = EUpdateTaskProcessStatus.eEnd, RunningRusult = EUpdateTaskRunningResult.eError });
+                        return false;
 
                     }
 

@@ -4,8 +4,8 @@ using System.Net;
 namespace Dorvitec.Core.Network
 {
     /// <summary>
-    /// SumDownLoad is the running byte total. On failure only HasErr and ErrMsg are set, so
-    /// FileName stays null.
+    /// SumDownLoad is the running byte total. On failure HasErr, ErrMsg and FileName are set, so
+    /// a handler can name the file that failed.
     /// </summary>
     public class HttpDownloaderArgs : EventArgs
     {
@@ -78,7 +78,7 @@ namespace Dorvitec.Core.Network
                 // Any exception during the request or copy is reported through the same event, and
                 // false is returned instead of rethrowing.
                 this.DownloadProgressed?.Invoke(this, new HttpDownloaderArgs
-                {  HasErr=true , ErrMsg = ex.ToString() });
+                {  HasErr=true , ErrMsg = ex.ToString(), FileName = path });
                 return false;
             }
         }     

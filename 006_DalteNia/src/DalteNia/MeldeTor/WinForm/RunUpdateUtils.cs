@@ -15,8 +15,8 @@ namespace DalteNia.MeldeTor.WinForm
             ProcessStartInfo psi = new ProcessStartInfo();
             psi.Arguments = "background";
             psi.FileName = strApp;
-            Process exep = Process.Start(psi);
-            exep.WaitForExit();
+            using (Process exep = Process.Start(psi))
+                exep.WaitForExit();
         }
         /// <summary>
         /// 查询是否有更新

@@ -58,11 +58,12 @@ namespace DalteNia.MeldeTor.WinForm
             {
                 LabelAddress.Text = Singleton<SettingAbout>.Instance.CompanyAddress;
             }
-            // QRImage builds a new bitmap on each read, so it is stored once; it is null when
+            // QRImage builds a new bitmap on each read, so it is read once; it is null when
             // encoding fails.
-            if (Singleton<SettingAbout>.Instance.QRImage != null)
+            var qr = Singleton<SettingAbout>.Instance.QRImage;
+            if (qr != null)
             {
-                pictureBoxQR.Image = Singleton<SettingAbout>.Instance.QRImage;
+                pictureBoxQR.Image = qr;
             }
             if (!String.IsNullOrEmpty(Singleton<SettingAbout>.Instance.CompanyName))
             {

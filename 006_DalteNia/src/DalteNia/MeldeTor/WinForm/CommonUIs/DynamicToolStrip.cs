@@ -11,7 +11,8 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
        public ToolStripButton LoadFrom(PluginControlMethodAttribute att) {
             var r = new ToolStripButton();
             r.Text = att.Name;
-            r.Image = ResoucesPath.LoadImage(att.BindControl.GetType(), att.ImageRelPath);
+            // Without a bound control the icon is looked up beside the method's own class.
+            r.Image = ResoucesPath.LoadImage(att.BindControl?.GetType() ?? att.Method.DeclaringType, att.ImageRelPath);
             if (r.Image != null)
             {
                 r.DisplayStyle = ToolStripItemDisplayStyle.Image;

@@ -9,6 +9,7 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
     public class UCOutput : UserControl
     {
         DataGridView _grid;
+        LoggerGridView mylogger = new LoggerGridView();
         private IContainer components = null;
         public UCOutput()
         {
@@ -16,7 +17,6 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
             _grid = new DataGridView();
             _grid.Dock = DockStyle.Fill;
             Controls.Add(_grid);
-            LoggerGridView mylogger = new LoggerGridView();
             mylogger.AttachGrid(_grid);
             var cfg =new System.Collections.Generic.Dictionary<string,string>();
             cfg["enabled"] = false.ToString();
@@ -35,6 +35,9 @@ namespace DalteNia.MeldeTor.WinForm.CommonUIs
             {
                 components.Dispose();
             }
+            // The disposed grid gets no more log lines.
+            if (disposing)
+                Singleton<ILoggerMgr>.Instance.RemoveLogger(mylogger);
             base.Dispose(disposing);
         }
 

@@ -22,13 +22,16 @@ namespace DalteNia.MeldeTor.WinForm.PluginMgrs
         public UCCOMCtrlMgr()
         {
             InitializeComponent();
-            RegistryKey reg = Registry.ClassesRoot.OpenSubKey("CLSID");
-            string[] ids = reg.GetSubKeyNames();
-            foreach (string item in ids)
+            using (RegistryKey reg = Registry.ClassesRoot.OpenSubKey("CLSID"))
             {
-                RegistryKey root = reg.OpenSubKey(item);
-                var progidrkey = root.OpenSubKey("ProgID");
-
+                string[] ids = reg.GetSubKeyNames();
+                foreach (string item in ids)
+                {
+                    using (RegistryKey root = reg.OpenSubKey(item))
+                    using (var progidrkey = root.OpenSubKey("ProgID"))
+                    {
+                    }
+                }
             }
         }
 

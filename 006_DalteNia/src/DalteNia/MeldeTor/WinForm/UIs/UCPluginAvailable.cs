@@ -50,7 +50,15 @@ namespace DalteNia.MeldeTor.WinForm.UIs
         {
             if (Singleton<SettingApp>.Instance.EnableFindPlugins)
             {
-                LoadWebPlugins();
+                // An unreachable web host or an answer that is no plugin list shows in the label.
+                try
+                {
+                    LoadWebPlugins();
+                }
+                catch (Exception ex)
+                {
+                    label1.Text = ex.Message;
+                }
             }
         }
         void LoadWebPlugins()

@@ -78,9 +78,10 @@ namespace Dorvitec.SharpCTPClient.App.Dock
                 return;
             for (int i = 0; i < Paths.Length; i++)
             {
-                // The path is appended on every call, so clicking the same plugin again adds a
-                // duplicate entry to PATH each time.
-                OldPath = OldPath + ";" + Paths[i];
+                // A path already on PATH is not appended again, so clicking the same plugin again
+                // leaves PATH as it is.
+                if (!OldPath.Split(';').Contains(Paths[i]))
+                    OldPath = OldPath + ";" + Paths[i];
             }
             Environment.SetEnvironmentVariable("PATH", OldPath, EnvironmentVariableTarget.Process);
         }
@@ -100,10 +101,10 @@ namespace Dorvitec.SharpCTPClient.App.Dock
 
         private void UCDockHost_HandleCreated(object sender, EventArgs e)
         {
-            // The layout is applied before InitUI adds the bar and output pane, so the
-            // close-to-hide setting only covers windows that already exist.
-            DockHelper.LoadLayOut(this);
+            // The layout is applied after InitUI adds the bar and output pane, so closing either
+            // hides it instead of disposing it.
             this.InitUI();
+            DockHelper.LoadLayOut(this);
         }
 
 
