@@ -28,17 +28,18 @@ namespace AldaTra
 		private int inputReportLength;
 
 		/// <summary>
-		/// Acts only while open, clearing the flag first so a repeated call does nothing. The given
-		/// handle is closed separately from the stream. KeepAlive holds this object until the
-		/// native close has returned.
+		/// Acts while the stream is open, also after the device was removed, and drops the stream
+		/// so a repeated call does nothing. The given handle is closed separately from the stream.
+		/// KeepAlive holds this object until the native close has returned.
 		/// </summary>
 		public unsafe void CloseDevice(IntPtr device)
 		{
-			if (deviceOpened == true)
+			if (hidDevice != null)
 			{
 				deviceOpened = false;
 				{
 					hidDevice.Close();
+					hidDevice = null;
 				}
 				Module1.CloseHandle(device.ToPointer());
 			}
@@ -128,8 +129,8 @@ namespace AldaTra
 
 		public void OnDeviceRemoved(EventArgs ev)
 		{
-			// Cleared before handlers run, so they already see Opened as false and a later
-			// CloseDevice returns without closing anything.
+			// Cleared before handlers run, so they already see Opened as false; a later
+			// CloseDevice still closes the stream and the handle.
 			deviceOpened = false;
 			DeviceRemovedFunc tmpEvent = deviceRemovedHandlers;
 			if (tmpEvent != null)

@@ -99,6 +99,12 @@ namespace Sensor.Tests
                 Assert.Equal(new[] { "0", "0", "", "", "0", "0", "1023", "0", "0", "7", "0", "", "24", "136" }, map.tbRegValueDic.OrderBy(p => p.Key).Select(p => p.Value.Text));
                 Assert.Contains("未连接", form.Text);
                 form.SendCommand(Board.GetReadSpecificRegCommand(Board.KTH78_RegIdEnum.Z));
+                var panel = map.tbRegValueDic[0].Parent;
+                var count = panel.Controls.Count;
+                map.ClearRegMap(panel);
+                map.CreateRegMap(panel);
+                Assert.Equal(count, panel.Controls.Count);
+                Assert.Equal(14, map.tbRegValueDic.Count);
             }
         }
 
@@ -196,6 +202,7 @@ namespace Sensor.Tests
             Assert.Equal(Frame(0xF1, 0x0B, 0x05, 0x06, 0x00, 0x00, 0x04, 0xD2), Board.GetWriteSpecificMTPCommand(Board.KTH78_RegIdEnum.PPT, 1234));
             Assert.Equal(Frame(0xF1, 0x0A, 0x05, 0x00, 0x00, 0x00, 0x30, 0x39), Board.GetWriteSpecificRegCommand(Board.KTH78_RegIdEnum.Z, 12345));
             Assert.Equal(Frame(0x64, 0x01, 0x00), Board.GetReadCollectNumCommand());
+            Assert.Equal(Frame(0xF1, 0x02, 0x02, 0x12, 0x34), Board.GetReadRegCommand(0x1234));
         }
 
         [Fact]

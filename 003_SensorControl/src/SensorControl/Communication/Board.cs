@@ -495,15 +495,19 @@ namespace SensorControl.Communication
         /// <returns></returns>
         public static byte[] GetReadRegCommand(ushort addr)
         {
-            int dataLen = 1;    // 数据长度
+            int dataLen = 2;    // 数据长度
             byte[] command = new byte[DATA_FRAME_LENGTH_BEYOND_DATA + dataLen];
 
             command[0] = (byte)DataFrameHead.HEAD_CHIP_OPERATE; // 指定数据帧头
             command[1] = (byte)ChipOperate.READ_REG;    // 指定功能码，此处为读寄存器命令
             command[2] = (byte)dataLen; // 数据长度
-            // Only the low byte of addr is sent. Addresses above 255 are truncated, even though
-            // the parameter is a ushort.
-            command[3] = (byte)addr;    // 指定读取寄存器地址
+            // The address is written big-endian into bytes 3 and 4, as in GetWriteRegCommand, so
+            // the whole range up to 32767 is sent.
+            for(int i=dataLen-1;i>=0;i--)
+            {
+                command[3+i] = (byte)addr;  // 指定读取寄存器地址
+                addr >>= 8; // 移位
+            }
             return GetCommandAfterCRC(command, DATA_FRAME_LENGTH_BEFORE_DATA + command[2]);
         }
         /// <summary>

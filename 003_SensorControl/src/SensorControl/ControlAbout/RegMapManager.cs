@@ -46,7 +46,12 @@ namespace SensorControl.ControlAbout
             _locationX = 0;
             _locationY = REG_TB_HEIGHT;
 
-            parent.Controls.Clear();
+            // The boxes are disposed, and their ids dropped, so CreateRegMap can build the map
+            // again.
+            while (parent.Controls.Count > 0)
+                parent.Controls[0].Dispose();
+            tbRegValueDic.Clear();
+            ckbRegValueDic.Clear();
         }
         public void InitRegList()
         {
@@ -85,8 +90,8 @@ namespace SensorControl.ControlAbout
         // 生成尺寸等大的寄存器值控件
         public void CreateRegMap(Control parent)
         {
-            // The dictionaries are never cleared here or in ClearRegMap, so calling this twice
-            // makes Dictionary.Add throw on the repeated ids.
+            // The dictionaries are not cleared here, so a second call needs ClearRegMap first, or
+            // Dictionary.Add throws on the repeated ids.
             InitRegList();
             RegInformation regInfo;
             for (int i = 0; i < regList.Count; i++)
