@@ -202,20 +202,20 @@ namespace Dorvitec.Core
                         {
                             // The comparer reads the glyph while sorting, so it is set first.
                             dgv.Columns[columnindex].HeaderCell.SortGlyphDirection = System.Windows.Forms.SortOrder.Ascending;
-                            // A bound grid refuses a comparer, so its data source sorts the column.
-                            if (dgv.DataSource != null) dgv.Sort(column, ListSortDirection.Ascending);
-                            else dgv.Sort(comparer);
                         }
                         break;
 
                     default:
                         {
                             dgv.Columns[columnindex].HeaderCell.SortGlyphDirection = System.Windows.Forms.SortOrder.Descending;
-                            if (dgv.DataSource != null) dgv.Sort(column, ListSortDirection.Descending);
-                            else dgv.Sort(comparer);
                         }
                         break;
                 }
+                // A bound grid refuses a comparer, so its data source sorts the column.
+                if (dgv.DataSource != null)
+                    dgv.Sort(column, column.HeaderCell.SortGlyphDirection == SortOrder.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending);
+                else
+                    dgv.Sort(comparer);
             };
         }
         /// <summary>
