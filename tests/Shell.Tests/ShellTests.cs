@@ -157,7 +157,8 @@ namespace Shell.Tests
                 var shell = StartShell(inst, host.Url);
                 if (!shell.WaitForExit(60000)) shell.Kill();
                 var args = Path.Combine(inst, "updator-args.txt");
-                TestUi.Pump(() => File.Exists(args), 10000);
+                // The stand-in updator may still be writing after the shell has exited.
+                TestUi.Pump(() => File.Exists(args) && File.ReadAllText(args) != "", 10000);
                 Assert.True(File.Exists(args), "no updator start in " + inst + ", shell exit code " + shell.ExitCode);
                 Assert.Equal("autostart", File.ReadAllText(args));
             }
