@@ -131,13 +131,13 @@ namespace UpdateMaker
                 FileMD5 = Hasher.HashFile(o, HashType.MD5)
             }).ToList();
 
+            var newitems = updfiles.Select(o => o.FileRelPath.ToLower());
+            var olditemss = olditems.Select(o => o.FileRelPath.ToLower());
             // The same count with other files is a mismatch too.
-            if (updfiles.Count != olditems.Count || updfiles.Select(o => o.FileRelPath.ToLower()).Except(olditems.Select(o => o.FileRelPath.ToLower())).Any())
+            if (updfiles.Count != olditems.Count || newitems.Except(olditemss).Any())
             {
                 Console.ForegroundColor = ConsoleColor.Red;
                 Console.WriteLine("当前发布的软件文件列表，和之前的模板不一致，请检查");
-                var newitems = updfiles.Select(o => o.FileRelPath.ToLower());
-                var olditemss = olditems.Select(o => o.FileRelPath.ToLower());
                 var commitems = newitems.Intersect(olditemss);
                 foreach (var fname in newitems.Except(commitems))
                 {

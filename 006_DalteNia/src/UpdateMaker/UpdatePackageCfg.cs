@@ -43,13 +43,13 @@ namespace UpdateMaker
         {
             List<string> sfiles = UDirectory.GetAllSubFiles(dir, "*.*").Where(o => !SettingUpdateMakerIgnore.IsIgnore(o, dir)).ToList();
             var items = sfiles.Select(o => new UpdateFileItem { FileRelPath = o.Substring(dir.Length + 1), Ope = o.FromFileExt(), BuildTime = AssembleHelper.GetLastChangedTime(o), FileMD5 = Hasher.HashFile(o, UpdateMaker.Utils.HashType.MD5) }).ToList();
+            var newrelfiles = items.Select(o => o.FileRelPath.ToLower());
+            var oldrelfiles = olditems.Select(o => o.FileRelPath.ToLower());
             //对比：数量相同而文件不同也不一致
-            if (items.Count != olditems.Count || items.Select(o => o.FileRelPath.ToLower()).Except(olditems.Select(o => o.FileRelPath.ToLower())).Any())
+            if (items.Count != olditems.Count || newrelfiles.Except(oldrelfiles).Any())
             {
                 System.Console.ForegroundColor = System.ConsoleColor.Red;
                 System.Console.WriteLine("当前发布的软件文件列表，和之前的模板不一致，请检查");
-                var newrelfiles = items.Select(o => o.FileRelPath.ToLower());
-                var oldrelfiles = olditems.Select(o => o.FileRelPath.ToLower());
                 var relfiles = newrelfiles.Intersect(oldrelfiles);
 
                 foreach (var o in newrelfiles.Except(relfiles))
